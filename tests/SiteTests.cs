@@ -52,6 +52,15 @@ public class SiteTests : IClassFixture<Site>
     static readonly string[] Seeded = ["1 One 1972-08-22", "2 Two 1950-05-15"];
 
     [Fact]
+    public async Task PageShowsTheGrid()
+    {
+        var page = await new HttpClient().GetStringAsync("http://127.0.0.1:8080/");
+        Assert.Contains("<table>", page);
+        foreach (var action in new[] { "_Select", "_Insert", "_Update", "_Delete" })
+            Assert.Contains($"'/Home/{action}'", page);
+    }
+
+    [Fact]
     public async Task NewVisitorListsTheSeededRows() =>
         Assert.Equal(Seeded, await Rows(Visitor(), "_Select"));
 
@@ -84,5 +93,23 @@ public class SiteTests : IClassFixture<Site>
     {
         await Rows(Visitor(), "_Delete/1");
         Assert.Equal(Seeded, await Rows(Visitor(), "_Select"));
+    }
+
+    // Custom errors are on for other hosts: a copy of nginx.conf on another port hands on another REMOTE_ADDR.
+    [Fact]
+    public async Task AnActionExceptionShowsTheErrorViewToOtherHosts()
+    {
+        var conf = Path.Combine(Path.GetTempPath(), "nullabledate-remote.conf");
+        File.WriteAllText(conf, File.ReadAllText(Path.Combine(Site.Root, "nginx.conf")).Replace("8080", "8081")
+            .Replace("nginx.pid", conf + ".pid").Replace("fastcgi_pass", "fastcgi_param REMOTE_ADDR 192.0.2.1; fastcgi_pass"));
+        using var nginx = Process.Start("nginx", ["-p", Site.Root + "/", "-c", conf, "-g", "daemon off;"]);
+        try
+        {
+            Site.WaitForAnswer("http://127.0.0.1:8081/");
+            var response = await Send(Visitor(8081), "_Update", "Id=99&Name=Nobody");
+            Assert.Equal(500, (int)response.StatusCode);
+            Assert.Contains("could not be completed", await response.Content.ReadAsStringAsync());
+        }
+        finally { nginx.Kill(true); }
     }
 }
