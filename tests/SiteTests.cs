@@ -17,8 +17,8 @@ public class Site : IDisposable
     {
         using var client = new HttpClient();
         for (var deadline = DateTime.Now.AddMinutes(3); ; Thread.Sleep(1000))
-            try { client.GetAsync(url).Wait(); return; }
-            catch (AggregateException) when (DateTime.Now < deadline) { }
+            try { client.GetAsync(url).Result.EnsureSuccessStatusCode(); return; }
+            catch (Exception) when (DateTime.Now < deadline) { }
     }
 
     public void Dispose() => run.Kill(true);
@@ -73,9 +73,10 @@ public class SiteTests : IClassFixture<Site>
     }
 
     [Fact]
-    public async Task UpdateChangesNameAndDateAndABlankDateClearsIt()
+    public async Task UpdateChangesNameAndDateAndABlankDateClearsItAndIgnoresAnUnknownId()
     {
         var visitor = Visitor();
+        Assert.Equal(Seeded, await Rows(visitor, "_Update", "Id=99&Name=Nobody"));
         Assert.Equal<string>(["1 Uno", Seeded[1]], await Rows(visitor, "_Update", "Id=1&Name=Uno&BirthDate="));
         Assert.Equal<string>(["1 Uno 1999-12-31", Seeded[1]], await Rows(visitor, "_Update", "Id=1&Name=Uno&BirthDate=1999-12-31"));
     }
@@ -106,7 +107,7 @@ public class SiteTests : IClassFixture<Site>
         try
         {
             Site.WaitForAnswer("http://127.0.0.1:8081/");
-            var response = await Send(Visitor(8081), "_Update", "Id=99&Name=Nobody");
+            var response = await Send(Visitor(8081), "_Delete", "");
             Assert.Equal(500, (int)response.StatusCode);
             Assert.Contains("could not be completed", await response.Content.ReadAsStringAsync());
         }

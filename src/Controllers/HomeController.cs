@@ -27,6 +27,8 @@ namespace NullableDate.Controllers
         public ActionResult _Update(Customer cust)
         {     
             var customer = SessionRepository.One(p => p.Id == cust.Id);
+            // An unknown id is ignored, as in _Delete, and the grid still gets the list.
+            if (customer == null) return View(new GridModel(SessionRepository.All()));
 
             TryUpdateModel(customer);
 
