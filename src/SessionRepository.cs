@@ -18,18 +18,18 @@ namespace NullableDate
         public static IList<Customer> All()
         {
             // get from session
-            var customer = (IList<Customer>)HttpContext.Current.Session["Customer"];
+            var customers = (IList<Customer>)HttpContext.Current.Session["Customer"];
 
-            if (customer == null)
+            if (customers == null)
             {
                 // create and get from session            
-                customer = (IList<Customer>)(HttpContext.Current.Session["Customer"] = new List<Customer>());
+                customers = (IList<Customer>)(HttpContext.Current.Session["Customer"] = new List<Customer>());
 
-                customer.Add(new Customer { Id = 1, Name = "One", BirthDate = new DateTime(1972, 08, 22)});
-                customer.Add(new Customer { Id = 2, Name = "Two", BirthDate = new DateTime(1950, 05, 15)});
+                customers.Add(new Customer { Id = 1, Name = "One", BirthDate = new DateTime(1972, 08, 22)});
+                customers.Add(new Customer { Id = 2, Name = "Two", BirthDate = new DateTime(1950, 05, 15)});
             }
            
-            return customer;
+            return customers;
         }
 
         public static Customer One(Func<Customer, bool> predicate)
